@@ -52,16 +52,14 @@ namespace Welririx.Cashiering.Tests
 		[Fact]
 		public void Job11_ZoomRecordOpensTheDetailByParentOrEscrowByBackOfficeKey()
 		{
-			Browser oBrowser = View(901);
-			oBrowser.Follow("External Charges");
-			oBrowser.Follow("91");
-			oBrowser.Follow("RegTransactionViewerApplet");
-			Assert.Equal("902", oBrowser.Input("ebTransNum")["value"]);
-			oBrowser = View(901);
-			oBrowser.Follow("External Charges");
-			oBrowser.Follow("92");
-			oBrowser.Follow("RegTransactionViewerApplet");
-			Assert.Equal("903", oBrowser.Input("ebTransNum")["value"]);
+			foreach (string[] aChargeAndShown in new[] { new[] { "91", "902" }, new[] { "92", "903" } })
+			{
+				Browser oBrowser = View(901);
+				oBrowser.Follow("External Charges");
+				oBrowser.Follow(aChargeAndShown[0]);
+				oBrowser.Follow("RegTransactionViewerApplet");
+				Assert.Equal(aChargeAndShown[1], oBrowser.Input("ebTransNum")["value"]);
+			}
 		}
 
 		[Fact]
