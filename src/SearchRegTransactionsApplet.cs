@@ -269,7 +269,7 @@ namespace Welririx.Cashiering
         public Result OnVoidClose()
 		{
             Result result = Result.Success;
-            CurrentPage = "SearchRegTransaction.ascx";
+            CurrentPage = "SearchRegTransactions.ascx";
             result += CloseModalView("PerformSearch", null);
             return result;
 		}
@@ -479,9 +479,9 @@ namespace Welririx.Cashiering
                     }
 
 					if (iTransNumFrom>0)
-                        oDBOpCollectionWhere.Add(new IDOperativeByCommonID("Cashiering","RegisterTransaction.RegisterTransactionNumber",ComparisonOperator.Greater,iTransNumFrom));
+                        oDBOpCollectionWhere.Add(new IDOperativeByCommonID("Cashiering","RegisterTransaction.RegisterTransactionNumber",ComparisonOperator.GreaterOrEqual,iTransNumFrom));
 					if (iTransNumTo>0)
-                        oDBOpCollectionWhere.Add(new IDOperativeByCommonID("Cashiering","RegisterTransaction.RegisterTransactionNumber",ComparisonOperator.Less,iTransNumTo));
+                        oDBOpCollectionWhere.Add(new IDOperativeByCommonID("Cashiering","RegisterTransaction.RegisterTransactionNumber",ComparisonOperator.LessOrEqual,iTransNumTo));
 										
 					if (oDBOpCollectionWhere.Count > 0)
 					{

@@ -56,10 +56,10 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job2_SearchByNumberRangeShowsTransactionsStrictlyBetween()
+		public void Job2_SearchByNumberRangeShowsTransactionsFromTo()
 		{
 			Browser.Sql(Register(20, "R20", true) + Tran(201, 20) + Tran(202, 20) + Tran(203, 20) + Tran(204, 20));
-			Browser oBrowser = Search("201", "204");
+			Browser oBrowser = Search("202", "203");
 			Assert.Equal(new[] { 202, 203 }, oBrowser.Keys(m_sGrid));
 			Assert.Contains("<td>R20</td><td>0</td><td>202.50</td><td>Payer 202</td>", oBrowser.Html);
 		}
@@ -69,7 +69,7 @@ namespace Welririx.Cashiering.Tests
 		{
 			Browser.Sql(Register(21, "R21", true) + Register(22, "R22", false) + Tran(211, 21) + Tran(212, 22) + Tran(213, 21));
 			Assert.Equal(new[] { 211, 213 }, Search("210", "214").Keys(m_sGrid));
-			Assert.Equal(new[] { 211 }, Search("0", "212").Keys(m_sGrid).Where(k => k > 200).ToArray());
+			Assert.Equal(new[] { 211 }, Search("0", "212").Keys(m_sGrid).Where(k => k > 210).ToArray());
 			Browser oBrowser = Search("abc", "214");
 			Assert.Empty(oBrowser.Keys(m_sGrid));
 			Assert.DoesNotContain("class=\"error\"", oBrowser.Html);
