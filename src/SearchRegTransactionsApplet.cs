@@ -83,7 +83,7 @@ namespace Welririx.Cashiering
 
 				if (objRegisterTransaction != null)
 				{
-                    CompList.Add((IComponent)objRegisterTransaction, m_sRegisterTransaction);
+                    CompList.Add(objRegisterTransaction, m_sRegisterTransaction);
 				}
 
                 // adls8.4 use component to get cashiering setup
@@ -150,8 +150,7 @@ namespace Welririx.Cashiering
                         int iSearchFromBlocIndex = gbRegTranSearch.ClientID.IndexOf("gbRegTranSearch");
                         if (iSearchFromBlocIndex > 0)
                         {
-                            string sDecorator = gbRegTranSearch.ClientID.Substring(0, iSearchFromBlocIndex);
-                            DecoratorID = sDecorator;  //Save this to the state - we will need this to build up the criteria later on
+                            DecoratorID = gbRegTranSearch.ClientID.Substring(0, iSearchFromBlocIndex);  //Save this to the state - we will need this to build up the criteria later on
                         }
                       }
                     result += RenderCDRApplicationSearch();
@@ -621,8 +620,7 @@ namespace Welririx.Cashiering
                         }
                         else //anyting other than PMT or REV
                         {
-                            string sMessageKey = "CannotPrint";
-                            DisplayMessage(sMessageKey);
+                            DisplayMessage("CannotPrint");
                         }
                     }
                 }
@@ -846,8 +844,7 @@ oAccountNumber.ToString().Replace("'", "''"))));
             if (oDrawerTranSet != null)
             {
                 DBOperativeCollection oWhere = new DBOperativeCollection();
-                string sTranType = CashDrawerTranType.Reversal.ToString();
-                string sTransType = sTranType.Substring(0, 1);
+                string sTransType = CashDrawerTranType.Reversal.ToString().Substring(0, 1);
 
 
                 if (iRegTran > 1)
@@ -868,10 +865,10 @@ oAccountNumber.ToString().Replace("'", "''"))));
                     {
                         decAmntDue += oDrawTran.TransactionAmount;
                     }
-                    string sMessageKey = "A cash amount of $" + decAmntDue + " was returned to the customer as change from this payment. " +
+                    string sMessage = "A cash amount of $" + decAmntDue + " was returned to the customer as change from this payment. " +
                         "A charge is needed if the change has not been recovered from the customer.";
 
-                    result += this.OpenMessageBox(sMessageKey,
+                    result += this.OpenMessageBox(sMessage,
                         CmdShowMessageBox.MessageBoxType.yesno,null,CmdShowMessageBox.MessageBoxButton.ok);
                 }
             }
@@ -908,11 +905,10 @@ oAccountNumber.ToString().Replace("'", "''"))));
         private Result DisplayMessage(string sMessage)
         {
             Result result = Result.Success;
-            string MessageKey = sMessage;
-            result += LoadLocalString(ref MessageKey, MessageKey);
+            result += LoadLocalString(ref sMessage, sMessage);
             if (result.IsSuccess)
             {
-                result += this.OpenMessageBox(MessageKey);
+                result += this.OpenMessageBox(sMessage);
             }
             return result;
         }
