@@ -8,7 +8,7 @@ using Xunit;
 namespace Welririx.Cashiering.Tests
 {
 	/// <summary>
-	/// The search screen, jobs 1 to 8, tried through the web server as a user would.
+	/// The search screen, tried through the web server as a user would.
 	/// </summary>
 	public class SearchTests
 	{
@@ -42,7 +42,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job1_SearchScreenOpensWithLicensedFieldsHidden()
+		public void SearchScreenOpensWithLicensedFieldsHidden()
 		{
 			Browser oBrowser = new Browser();
 			oBrowser.Get("Default.aspx");
@@ -56,7 +56,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job2_SearchByNumberRangeShowsTransactionsFromTo()
+		public void SearchByNumberRangeShowsTransactionsFromTo()
 		{
 			Browser.Sql(Register(20, "R20", true) + Tran(201, 20) + Tran(202, 20) + Tran(203, 20) + Tran(204, 20));
 			Browser oBrowser = Search("202", "203");
@@ -78,7 +78,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job3_ApplicationNumberOfAFamilyFindsTheTransactionsOfItsCharges()
+		public void ApplicationNumberOfAFamilyFindsTheTransactionsOfItsCharges()
 		{
 			Browser.Sql(Register(30, "R30", true) + Tran(301, 30) + Tran(302, 30) + Tran(303, 30)
 				+ "REPLACE INTO CDR.AP VALUES (31), (32); REPLACE INTO CDR_BUILDING.BLDGAPPL VALUES (31, 'B-31'), (32, 'B-32');"
@@ -88,7 +88,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job4_SearchOfASharedDrawerFillsTheRegisterAndLeavesOutTypeN()
+		public void SearchOfASharedDrawerFillsTheRegisterAndLeavesOutTypeN()
 		{
 			Browser.Sql("UPDATE CASHIERING.CASHIERINGSETUP SET CASHDRAWERSTYLE = 'S';" + Register(40, "R40", true) + Register(41, "R41", true)
 				+ "REPLACE INTO CASHIERING.CASHDRAWER VALUES (1040, 40);"
@@ -125,7 +125,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job5_RegisterLookupFillsTheRegisterID()
+		public void RegisterLookupFillsTheRegisterID()
 		{
 			Browser.Sql(Register(50, "R2", true));
 			Browser oBrowser = Open();
@@ -136,7 +136,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job6_AccountNumberPopupIsNotHereAndItsResultFillsTheField()
+		public void AccountNumberPopupIsNotHereAndItsResultFillsTheField()
 		{
 			SearchRegTransactionsApplet oApplet = (SearchRegTransactionsApplet)ServerApplication.NewComponent("Welririx.Cashiering.SearchRegTransactionsApplet");
 			oApplet.VContext.SourceID = "applet_SearchEdit_ebAccountNumber";
@@ -154,7 +154,7 @@ namespace Welririx.Cashiering.Tests
 		const string m_sVoidRight = "/Cash Register/Void Register Transaction";
 
 		[Fact]
-		public void Job7_VoidSelectedPaymentsBySignedInUserWithTheRight()
+		public void VoidSelectedPaymentsBySignedInUserWithTheRight()
 		{
 			Browser.Sql(Register(70, "R70", true) + Tran(701, 70) + Tran(702, 70) + Tran(703, 70)
 				+ "REPLACE INTO CASHIERING.VOIDREASON VALUES ('DUP', 'Duplicate');"
@@ -194,7 +194,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job8_PrintReceiptOfAPaymentAndOfTheOneAReversalReverses()
+		public void PrintReceiptOfAPaymentAndOfTheOneAReversalReverses()
 		{
 			Browser.Sql(Register(80, "R80", true) + Tran(801, 80) + Tran(802, 80, "R", 0, 1, "NULL, NULL, NULL", 801));
 			Browser oBrowser = Search("800", "803", m_sGrid, "801");

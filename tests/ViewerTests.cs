@@ -5,7 +5,7 @@ using Xunit;
 namespace Welririx.Cashiering.Tests
 {
 	/// <summary>
-	/// The register transaction viewer, jobs 9 to 13, tried through the web server as a user would.
+	/// The register transaction viewer, tried through the web server as a user would.
 	/// </summary>
 	public class ViewerTests
 	{
@@ -24,7 +24,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job9_ViewerShowsTheTransactionAndItsAssociatedFields()
+		public void ViewerShowsTheTransactionAndItsAssociatedFields()
 		{
 			Browser oBrowser = View(901);
 			Assert.Contains("<h1>Register Transaction InfoViewer</h1>", oBrowser.Html);
@@ -42,7 +42,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job10_ExternalChargesTabListsTheTransactionsCharges()
+		public void ExternalChargesTabListsTheTransactionsCharges()
 		{
 			Browser oBrowser = View(901);
 			oBrowser.Follow("External Charges");
@@ -50,7 +50,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job11_ZoomRecordOpensTheDetailByParentOrEscrowByBackOfficeKey()
+		public void ZoomRecordOpensTheDetailByParentOrEscrowByBackOfficeKey()
 		{
 			foreach (string[] aChargeAndShown in new[] { new[] { "91", "902" }, new[] { "92", "903" } })
 			{
@@ -63,7 +63,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job12_ZoomDetailsShowsTheCharge()
+		public void ZoomDetailsShowsTheCharge()
 		{
 			Browser oBrowser = View(901);
 			oBrowser.Follow("External Charges");
@@ -74,7 +74,7 @@ namespace Welririx.Cashiering.Tests
 		}
 
 		[Fact]
-		public void Job13_ZoomDrawerTransactionShowsIt()
+		public void ZoomDrawerTransactionShowsIt()
 		{
 			Browser oBrowser = View(901);
 			oBrowser.Follow("95");
