@@ -10,7 +10,7 @@ using MySqlConnector;
 
 namespace Welririx.Core.Data
 {
-	public enum ComparisonOperator { Equal, NotEqual, Greater, Less, GreaterOrEqual, LessOrEqual }
+	public enum ComparisonOperator { Equal, NotEqual, GreaterOrEqual, LessOrEqual }
 
 	/// <summary>
 	/// Runs parameterised SQL (@0, @1, ...) on the database of the connection string "Welririx".
@@ -88,7 +88,7 @@ namespace Welririx.Core.Data
 	/// </summary>
 	public class IDOperativeByCommonID : DBOperative
 	{
-		static readonly string[] s_Operators = { "=", "<>", ">", "<", ">=", "<=" };
+		static readonly string[] s_Operators = { "=", "<>", ">=", "<=" };
 		readonly string m_sModule, m_sCommonID;
 		readonly ComparisonOperator m_eOperator;
 		readonly object m_oValue;
